@@ -151,11 +151,12 @@ public class teleporterConstructorScript : MonoBehaviour
 					UnityRuntimeServices.Update(enumerator, tile);
 				}
 			}
-			// Sub-rooms with fewer than 5 free tiles are passed over, except for the last pair of
+			// When the picked sub-room here or in the next room has fewer than 5 free tiles, the pair
+			// is left unlinked and linking goes on from the next room, except for the last pair of
 			// rooms.
 			if (freeTiles.length < 5 && roomIndex < this.orderedRooms.length - 2)
 			{
-				this.placeLinearTeleporters(roomIndex++);
+				this.placeLinearTeleporters(roomIndex + 1);
 			}
 			else
 			{
@@ -176,7 +177,7 @@ public class teleporterConstructorScript : MonoBehaviour
 				}
 				if (nextFreeTiles.length < 5 && roomIndex < this.orderedRooms.length - 2)
 				{
-					this.placeLinearTeleporters(roomIndex++);
+					this.placeLinearTeleporters(roomIndex + 1);
 				}
 				else
 				{

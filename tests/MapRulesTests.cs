@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,5 +14,40 @@ public class MapRulesTests
 
 		Assert.False(generator.tileCheck(new UnityScript.Lang.Array(floor, floor, wall), new UnityScript.Lang.Array(floor)));
 		Assert.True(generator.tileCheck(new UnityScript.Lang.Array(floor, floor, floor), new UnityScript.Lang.Array(floor)));
+	}
+
+	[Fact]
+	public void WallsAndCornersCloseTheRoomsAndTouchingRoomsAreMerged()
+	{
+		Play.Scene(2);
+		ILookup<(int, int), Transform> tiles = Play.Tiles();
+		Func<int, int, string> kind = (x, z) => tiles.Contains((x, z)) ? Play.Kind(tiles[(x, z)].Single()) : "Ceiling";
+		int[] dx = { 1, 0, -1, 0 }, dz = { 0, 1, 0, -1 };
+		Func<int, int, Func<string, bool>, bool> twoAdjacentSides = (x, z, match) =>
+			Enumerable.Range(0, 4).Any(i => match(kind(x + dx[i], z + dz[i])) && match(kind(x + dx[(i + 1) % 4], z + dz[(i + 1) % 4])));
+
+		// Each cell of the 30 x 30 grid holds one level tile or one ceiling tile.
+		(int, int)[] ceiling = GameObject.Find("Enviroment").transform.Cast<Transform>().Select(t => ((int)t.position.x, (int)t.position.z)).ToArray();
+		Assert.All(tiles, cell => Assert.Single(cell));
+		Assert.Equal(900, tiles.Count + ceiling.Distinct().Count());
+		Assert.DoesNotContain(ceiling, tiles.Contains);
+		Assert.Contains(tiles, cell => Play.Kind(cell.Single()) == "Inward corner");
+		foreach (IGrouping<(int x, int z), Transform> cell in tiles)
+		{
+			(int x, int z) = cell.Key;
+			Transform tile = cell.Single();
+			if (Play.Kind(tile) == "Floor")
+			{
+				Assert.True(x > 1 && x < 30 && z > 1 && z < 29);
+				Assert.All(Enumerable.Range(0, 4), i => Assert.NotEqual("Ceiling", kind(x + dx[i], z + dz[i])));
+				foreach ((int, int) near in tiles.Select(c => c.Key).Where(c => Math.Abs(c.Item1 - x) <= 1 && Math.Abs(c.Item2 - z) <= 1))
+				{
+					Transform other = tiles[near].Single();
+					if (Play.Kind(other) == "Floor") Assert.Equal(tile.parent.parent, other.parent.parent);
+				}
+			}
+			if (Play.Kind(tile) == "Inward corner") Assert.True(twoAdjacentSides(x, z, k => k == "Floor" || k == "Hatch"));
+			if (Play.Kind(tile) == "Outward corner") Assert.True(twoAdjacentSides(x, z, k => k == "Wall"));
+		}
 	}
 }
