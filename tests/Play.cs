@@ -9,8 +9,8 @@ using Xunit;
 
 static class Play
 {
-	// Builds the example's scene with a seed, runs it and returns what it logged.
-	public static string Scene(int seed, float seconds = 2)
+	// Builds the example's scene with a seed, lets setUp change it, runs it and returns what it logged.
+	public static string Scene(int seed, float seconds = 2, Action setUp = null)
 	{
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
@@ -19,6 +19,7 @@ static class Play
 		{
 			UnityEngine.Random.seed = seed;
 			Example.BuildScene();
+			setUp?.Invoke();
 			Engine.Run(seconds);
 		}
 		finally
