@@ -26,7 +26,7 @@ namespace UnityEngine
 			public float resumeAt;
 		}
 
-		public static float time { get { return frame * deltaTime; } }
+		private static float time { get { return frame * deltaTime; } }
 
 		// Empties the scene, for a new one to be built.
 		public static void Reset()

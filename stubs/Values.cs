@@ -13,8 +13,6 @@ namespace UnityEngine
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-
-		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
 	public struct Quaternion
@@ -75,7 +73,7 @@ namespace UnityEngine
 
 	public static class LayerMask
 	{
-		private static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+		private static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water" };
 
 		// The project's own layers, from 8 up, as its settings name them.
 		public static string[] userLayers = new string[0];
