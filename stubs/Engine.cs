@@ -50,7 +50,7 @@ namespace UnityEngine
 			{
 				frame++;
 				List<MonoBehaviour> fresh;
-				while ((fresh = Scripts().Where(s => !s.started).ToList()).Count > 0)
+				while ((fresh = All<MonoBehaviour>().Where(s => !s.started).ToList()).Count > 0)
 				{
 					foreach (MonoBehaviour script in fresh)
 					{
@@ -59,7 +59,7 @@ namespace UnityEngine
 					}
 				}
 				Triggers();
-				foreach (MonoBehaviour script in Scripts()) if (script.enabled) Invoke(script, "Update", null);
+				foreach (MonoBehaviour script in All<MonoBehaviour>()) if (script.enabled) Invoke(script, "Update", null);
 				foreach (Routine routine in routines.Where(r => r.resumeAt <= time + deltaTime / 2).ToList())
 				{
 					routines.Remove(routine);
@@ -69,7 +69,8 @@ namespace UnityEngine
 			}
 		}
 
-		private static List<MonoBehaviour> Scripts() { return objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList(); }
+		// The components of that type in the scene, listed once so that scripts may change the scene.
+		private static List<T> All<T>() { return objects.SelectMany(g => g.components.OfType<T>()).ToList(); }
 
 		// Calls the method of that name, with no parameter or one, on each script of the object; a method
 		// that returns IEnumerator runs as a coroutine. An exception is logged and the sender goes on.
@@ -121,7 +122,7 @@ namespace UnityEngine
 
 		private static void Triggers()
 		{
-			List<Collider> colliders = objects.SelectMany(g => g.components.OfType<Collider>()).ToList();
+			List<Collider> colliders = All<Collider>();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
@@ -214,7 +215,7 @@ namespace UnityEngine
 			int size = (int)camera.orthographicSize;
 			int centreX = (int)Math.Round(camera.transform.position.x), centreZ = (int)Math.Round(camera.transform.position.z);
 			Dictionary<(int, int), Renderer> top = new Dictionary<(int, int), Renderer>();
-			foreach (Renderer renderer in objects.SelectMany(g => g.components.OfType<Renderer>()).Where(r => r.enabled))
+			foreach (Renderer renderer in All<Renderer>().Where(r => r.enabled))
 			{
 				Vector3 at = renderer.transform.position;
 				(int, int) cell = ((int)Math.Round(at.x), (int)Math.Round(at.z));
