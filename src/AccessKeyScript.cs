@@ -60,6 +60,7 @@ public class AccessKeyScript : UnityEngine.MonoBehaviour
 	{
 		if (collider.gameObject.layer == UnityEngine.LayerMask.NameToLayer("Player")) 
 		{
+			gameSettings = (gameSettingsScript)UnityEngine.GameObject.Find("Game Manager").GetComponent("gameSettingsScript");
 			int num1 = default(int);
 			num1 = 1;
 			// Players are looked up by name from "Player1" to "Player<playerNumber>", so each one

@@ -60,9 +60,9 @@ public class MapGeneratorScript : MonoBehaviour {
 
 		//rotate wall for testing
 		Quaternion wallRotation = wallTile.rotation;
-		// Quaternion.y is a raw component, not degrees. This runs after the level is built, so it
-		// only affects later instantiations of the prefab.
-		wallRotation.y = 90;
+		// Turns the prefab 90 degrees about y. This runs after the level is built, so it only
+		// affects later instantiations of the prefab.
+		wallRotation = Quaternion.Euler(0, 90, 0);
 		wallTile.rotation = wallRotation;
 	}
 
@@ -162,9 +162,9 @@ public class MapGeneratorScript : MonoBehaviour {
 
 					// Create a horizontal corridor here
 					var iter=0;
-					// Runs mapWidth - Tile1[1] times, which caps the strip: with mapWidth 20 and a
+					// Runs mapHeight - Tile1[1] times, which caps the strip: with mapHeight 20 and a
 					// start y of 15, a height of 8 yields only 5 tiles.
-					for (var inner=System.Convert.ToInt32(Tile1[1]); inner<mapWidth; inner++) {
+					for (var inner=System.Convert.ToInt32(Tile1[1]); inner<mapHeight; inner++) {
 						
 						if (iter<height) {
 							// Consecutive indices share one x and step y, so this strip runs along
@@ -251,14 +251,14 @@ public class MapGeneratorScript : MonoBehaviour {
 					
 					//check tile is not on the map border
 					if ((x > 1 && x < mapWidth) && (y > 1 && y < mapHeight)) {
-						var TileTop         		= map[i - mapWidth] as UnityScript.Lang.Array;
-						var TileBottom      		= map[i + mapWidth] as UnityScript.Lang.Array;
+						var TileTop         		= map[i - mapHeight] as UnityScript.Lang.Array;
+						var TileBottom      		= map[i + mapHeight] as UnityScript.Lang.Array;
 						var TileLeft        		= map[i - 1] as UnityScript.Lang.Array;
 						var TileRight       		= map[i + 1] as UnityScript.Lang.Array;
-						var TileTopRight    		= map[(i - mapWidth) + 1] as UnityScript.Lang.Array;
-						var TileTopLeft     		= map[(i - mapWidth) - 1] as UnityScript.Lang.Array;
-						var TileBottomRight 	= map[(i + mapWidth) + 1] as UnityScript.Lang.Array;
-						var TileBottomLeft  	= map[(i + mapWidth) - 1] as UnityScript.Lang.Array;
+						var TileTopRight    		= map[(i - mapHeight) + 1] as UnityScript.Lang.Array;
+						var TileTopLeft     		= map[(i - mapHeight) - 1] as UnityScript.Lang.Array;
+						var TileBottomRight 	= map[(i + mapHeight) + 1] as UnityScript.Lang.Array;
+						var TileBottomLeft  	= map[(i + mapHeight) - 1] as UnityScript.Lang.Array;
 						
 						//list of tiles to check
 						var tilesToCheck = new UnityScript.Lang.Array(new System.Object[] {
@@ -498,7 +498,7 @@ public class MapGeneratorScript : MonoBehaviour {
 				
 				//add walls above
 				if (!object.Equals(Tile[0], 1)) {
-					var TileAbove = map[count - mapWidth] as UnityScript.Lang.Array;
+					var TileAbove = map[count - mapHeight] as UnityScript.Lang.Array;
 					if (TileAbove[2] == floorTile) {
 						Tile[2] = wallTile;
 						Tile[3] = 180;
@@ -508,8 +508,8 @@ public class MapGeneratorScript : MonoBehaviour {
 				}
 				
 				//add walls below
-				if (!object.Equals(Tile[0], mapHeight)) {
-					var TileBelow = map[count + mapWidth] as UnityScript.Lang.Array;
+				if (!object.Equals(Tile[0], mapWidth)) {
+					var TileBelow = map[count + mapHeight] as UnityScript.Lang.Array;
 					if (TileBelow[2] == floorTile) {
 						Tile[2] = wallTile;
 						Tile[3] = 0;
@@ -564,12 +564,12 @@ public class MapGeneratorScript : MonoBehaviour {
 					Tile[3] = 0;
 				}
 				
-				if (object.Equals(Tile[1], mapWidth - 1)) {
+				if (object.Equals(Tile[1], mapHeight - 1)) {
 					Tile[2] = wallTile;
-					Tile[3] = 270;
+					Tile[3] = 90;
 				}
 				
-				if (object.Equals(Tile[0], mapHeight)) {
+				if (object.Equals(Tile[0], mapWidth)) {
 					Tile[2] = wallTile;
 					Tile[3] = 180;
 				}
@@ -594,8 +594,8 @@ public class MapGeneratorScript : MonoBehaviour {
 			// Only walls off the outer ring are checked here.
 			if (Tile[2] == wallTile && (x > 1 && x < mapWidth) && (y > 1 && y < mapHeight)  ) {
 				//get the tiles around the wall
-				var TileTop = map[i - mapWidth] as UnityScript.Lang.Array;
-				var TileBottom = map[i + mapWidth] as UnityScript.Lang.Array;
+				var TileTop = map[i - mapHeight] as UnityScript.Lang.Array;
+				var TileBottom = map[i + mapHeight] as UnityScript.Lang.Array;
 				var TileLeft = map[i - 1] as UnityScript.Lang.Array;
 				var TileRight = map[i + 1] as UnityScript.Lang.Array;
 				
@@ -640,8 +640,8 @@ public class MapGeneratorScript : MonoBehaviour {
 			// A floor tile with wall on two adjacent sides becomes an outward corner.
 			if (Tile[2] == floorTile && (x > 1 && x < mapWidth) && (y > 1 && y < mapHeight)) {
 				//get the tiles around the floor tile
-				var TileTop = map[i - mapWidth] as UnityScript.Lang.Array;
-				var TileBottom = map[i + mapWidth] as UnityScript.Lang.Array;
+				var TileTop = map[i - mapHeight] as UnityScript.Lang.Array;
+				var TileBottom = map[i + mapHeight] as UnityScript.Lang.Array;
 				var TileLeft = map[i - 1] as UnityScript.Lang.Array;
 				var TileRight = map[i + 1] as UnityScript.Lang.Array;
 				
@@ -683,8 +683,8 @@ public class MapGeneratorScript : MonoBehaviour {
 		var count = 0;
 		foreach (UnityScript.Lang.Array Tile  in map) {
 			if (Tile[2] == inwardCornerTile) {
-				var TileTop = map[count - mapWidth] as UnityScript.Lang.Array;
-				var TileBottom = map[count + mapWidth] as UnityScript.Lang.Array;
+				var TileTop = map[count - mapHeight] as UnityScript.Lang.Array;
+				var TileBottom = map[count + mapHeight] as UnityScript.Lang.Array;
 				var TileLeft = map[count - 1] as UnityScript.Lang.Array;
 				var TileRight = map[count + 1] as UnityScript.Lang.Array;
 				
@@ -717,8 +717,8 @@ public class MapGeneratorScript : MonoBehaviour {
 		foreach (UnityScript.Lang.Array Tile  in map) {
 			// Outward corners are likewise only placed off the outer ring by addOutwardCorners.
 			if (Tile[2] == outwardCornerTile) {
-				var TileTop = map[count - mapWidth] as UnityScript.Lang.Array;
-				var TileBottom = map[count + mapWidth] as UnityScript.Lang.Array;
+				var TileTop = map[count - mapHeight] as UnityScript.Lang.Array;
+				var TileBottom = map[count + mapHeight] as UnityScript.Lang.Array;
 				var TileLeft = map[count - 1] as UnityScript.Lang.Array;
 				var TileRight = map[count + 1] as UnityScript.Lang.Array;
 				
@@ -773,8 +773,8 @@ public class MapGeneratorScript : MonoBehaviour {
 			
 			if (Tile[2] == wallTile || Tile[2] == inwardCornerTile || Tile[2] == outwardCornerTile) {
 				if ((x > 1) && (x < mapWidth) && (y > 1) && (y < mapHeight)) {
-					var TileTop = map[i - mapWidth] as UnityScript.Lang.Array;
-					var TileBottom = map[i + mapWidth] as UnityScript.Lang.Array;
+					var TileTop = map[i - mapHeight] as UnityScript.Lang.Array;
+					var TileBottom = map[i + mapHeight] as UnityScript.Lang.Array;
 					var TileLeft = map[i - 1] as UnityScript.Lang.Array;
 					var TileRight = map[i + 1] as UnityScript.Lang.Array;
 					
@@ -869,8 +869,8 @@ public class MapGeneratorScript : MonoBehaviour {
 			if (Tile[2] == outwardCornerTile || Tile[2] == inwardCornerTile || Tile[2] == endWallTile) {
 				//get the tiles around the wall
 				if ((x > 1) && (x < mapWidth) && (y > 1) && (y < mapHeight)) {
-					var TileTop = map[i - mapWidth] as UnityScript.Lang.Array;
-					var TileBottom = map[i + mapWidth] as UnityScript.Lang.Array;
+					var TileTop = map[i - mapHeight] as UnityScript.Lang.Array;
+					var TileBottom = map[i + mapHeight] as UnityScript.Lang.Array;
 					var TileLeft = map[i - 1] as UnityScript.Lang.Array;
 					var TileRight = map[i + 1] as UnityScript.Lang.Array;
 					
@@ -1014,8 +1014,8 @@ public class MapGeneratorScript : MonoBehaviour {
 		// Needs a scene object named Enviroment to parent the ceiling.
 		var EnviromentTile = GameObject.Find("Enviroment");
 		
-		for (var j = 0; j < mapHeight; j++) {
-			for (var k = 0; k < mapWidth; k++) {
+		for (var j = 0; j < mapWidth; j++) {
+			for (var k = 0; k < mapHeight; k++) {
 				var Tile = map[count] as UnityScript.Lang.Array;
 				
 				if (Tile[2] == ceilingTile) {

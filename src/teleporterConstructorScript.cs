@@ -79,7 +79,7 @@ public class teleporterConstructorScript : MonoBehaviour
 
 	public virtual void getLargestRoom(UnityScript.Lang.Array rooms)
 	{
-		int maxChildren = 0;
+		int maxChildren = -1;
 		Transform largestRoom = null;
 		Transform room;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(rooms);

@@ -154,8 +154,9 @@ public class teleporterControllerScript : MonoBehaviour
             }
         }
 
-        // With fewer than two free tiles no key is placed, but the requirement stays set.
+        // With fewer than two free tiles no key is placed, and no key is required.
         if (array.length < 2) {
+            keyRequired = false;
             return;
         }
 

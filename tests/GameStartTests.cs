@@ -83,6 +83,11 @@ public class GameStartTests
 			}
 			Assert.Equal(i, inRoom.Count(t => t.name == "Nest(Clone)"));
 		}
+
+		// Seed 70 passes over a pair whose next sub-room has too few free tiles, and goes on to the last.
+		Play.Scene(70);
+		int last = GameObject.Find("Map").transform.childCount - 1;
+		Assert.NotNull(GameObject.Find("Teleporter " + (last - 1) + " to " + last));
 	}
 
 	[Fact]

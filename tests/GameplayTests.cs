@@ -74,12 +74,23 @@ public class GameplayTests
 		player.position = pad.position;
 		Engine.Run(0.1f);
 		Assert.Equal(pad.position, player.position);
+
+		// This pad's key found no free floor to stand on, so the pad asks for none.
+		player.position = Pad("Teleporter 1 to 2").position;
+		Engine.Run(Engine.deltaTime);
+		Assert.Equal(Pad("Teleporter 2 to 1").position, player.position);
 	}
 
 	[Fact]
 	public void Player1TakesTheKeyAndSpendsItOnThePad()
 	{
-		Play.Scene(9, 2, () => KeysRequired(100));
+		// The key prefab's materials are set in the Inspector, as the game settings hold them.
+		Play.Scene(9, 2, () =>
+		{
+			KeysRequired(100);
+			AccessKeyScript key = GameObject.Find("Game Manager").GetComponent<teleporterConstructorScript>().teleporter.gameObject.GetComponent<teleporterControllerScript>().keyPrefab.gameObject.GetComponent<AccessKeyScript>();
+			key.materials = GameObject.Find("Game Manager").GetComponent<gameSettingsScript>().materials;
+		});
 		Transform player = GameObject.Find("Player1").transform, pad = Pad("Teleporter 0 to 1");
 		string colour = KeyColour(pad);
 		GameObject key = Room(pad).transform.Cast<Transform>().First(t => t.name == colour + " access key").gameObject;
