@@ -101,7 +101,8 @@ public class teleporterConstructorScript : MonoBehaviour
 
 	public virtual void addEnemySpawners()
 	{
-		// Room i gets i spawners, so room 0 gets none; with 4 rooms that is 0+1+2+3 = 6 spawners.
+		// Room i gets i spawners, so room 0 gets none; with 4 rooms that is 0+1+2+3 = 6 spawners. A
+		// picked sub-room with no free tile gets no spawner.
 		for (int i = 0; i < this.orderedRooms.length; i++)
 		{
 			for (int j = 0; j < i; j++)
@@ -120,6 +121,10 @@ public class teleporterConstructorScript : MonoBehaviour
 						UnityRuntimeServices.Update(enumerator, tile);
 					}
 				}
+				if (freeTiles.length == 0)
+				{
+					continue;
+				}
 				Transform spawnTile = ((object)freeTiles[Random.Range(0, freeTiles.length)]) as Transform;
 				Transform spawner = (Transform)Instantiate(enemySpawner, spawnTile.position, spawnTile.rotation);
 				spawner.parent = subRoom;
@@ -133,7 +138,7 @@ public class teleporterConstructorScript : MonoBehaviour
 	/// </summary>
 	public virtual void placeLinearTeleporters(int roomIndex)
 	{
-		if (roomIndex < this.orderedRooms.length)
+		if (roomIndex < this.orderedRooms.length - 1)
 		{
 			Transform room = ((object)this.orderedRooms[roomIndex]) as Transform;
 			Transform subRoom = room.GetChild(Random.Range(0, room.childCount));
@@ -152,9 +157,9 @@ public class teleporterConstructorScript : MonoBehaviour
 				}
 			}
 			// When the picked sub-room here or in the next room has fewer than 5 free tiles, the pair
-			// is left unlinked and linking goes on from the next room, except for the last pair of
-			// rooms.
-			if (freeTiles.length < 5 && roomIndex < this.orderedRooms.length - 2)
+			// is left unlinked and linking goes on from the next room; the last pair of rooms is left
+			// unlinked only when a picked sub-room has no free tile.
+			if (freeTiles.length < 5 && roomIndex < this.orderedRooms.length - 2 || freeTiles.length == 0)
 			{
 				this.placeLinearTeleporters(roomIndex + 1);
 			}
@@ -175,7 +180,7 @@ public class teleporterConstructorScript : MonoBehaviour
 						UnityRuntimeServices.Update(enumerator, nextTile);
 					}
 				}
-				if (nextFreeTiles.length < 5 && roomIndex < this.orderedRooms.length - 2)
+				if (nextFreeTiles.length < 5 && roomIndex < this.orderedRooms.length - 2 || nextFreeTiles.length == 0)
 				{
 					this.placeLinearTeleporters(roomIndex + 1);
 				}

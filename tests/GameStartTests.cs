@@ -88,6 +88,9 @@ public class GameStartTests
 		Play.Scene(70);
 		int last = GameObject.Find("Map").transform.childCount - 1;
 		Assert.NotNull(GameObject.Find("Teleporter " + (last - 1) + " to " + last));
+		// A sub-room with no free tile picked for a spawner (5) or in the last pair (46, 31), and a
+		// level of one room (162): the build goes on.
+		foreach (int seed in new[] { 5, 46, 31, 162 }) Assert.DoesNotContain("Error", Play.Scene(seed));
 	}
 
 	[Fact]
