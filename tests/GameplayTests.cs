@@ -6,10 +6,13 @@ using Xunit;
 // position set, as a controller would.
 public class GameplayTests
 {
-	private static void KeysRequired(int chance)
+	// Sets the chance on the teleporter prefab and returns its script.
+	private static teleporterControllerScript KeysRequired(int chance)
 	{
 		Transform pad = GameObject.Find("Game Manager").GetComponent<teleporterConstructorScript>().teleporter;
-		pad.gameObject.GetComponent<teleporterControllerScript>().keyRequiredChance = chance;
+		teleporterControllerScript script = pad.gameObject.GetComponent<teleporterControllerScript>();
+		script.keyRequiredChance = chance;
+		return script;
 	}
 
 	private static Transform Pad(string name) { return GameObject.Find(name).transform; }
@@ -87,8 +90,7 @@ public class GameplayTests
 		// The key prefab's materials are set in the Inspector, as the game settings hold them.
 		Play.Scene(9, 2, () =>
 		{
-			KeysRequired(100);
-			AccessKeyScript key = GameObject.Find("Game Manager").GetComponent<teleporterConstructorScript>().teleporter.gameObject.GetComponent<teleporterControllerScript>().keyPrefab.gameObject.GetComponent<AccessKeyScript>();
+			AccessKeyScript key = KeysRequired(100).keyPrefab.gameObject.GetComponent<AccessKeyScript>();
 			key.materials = GameObject.Find("Game Manager").GetComponent<gameSettingsScript>().materials;
 		});
 		Transform player = GameObject.Find("Player1").transform, pad = Pad("Teleporter 0 to 1");
