@@ -20,8 +20,6 @@ public class AccessKeyScript : UnityEngine.MonoBehaviour
 	}
 	public virtual void setColor(string colorName)
 	{
-		UnityEngine.Material material1 = default(UnityEngine.Material);
-		UnityEngine.Transform transform1 = default(UnityEngine.Transform);
 		// An empty list is filled from the settings on the "Game Manager" object and the call is
 		// retried once the list is filled.
 		if (materials.Length == 0) 
@@ -31,29 +29,22 @@ public class AccessKeyScript : UnityEngine.MonoBehaviour
 		}
 		else 
 		{
-			material1 = null;
-			int num1 = default(int);
-			num1 = 0;
-			UnityEngine.Material[] materialArray1 = default(UnityEngine.Material[]);
-			materialArray1 = materials;
-			int num2 = default(int);
+			UnityEngine.Material keyMaterial = null;
 			// When several materials share the name, the last match wins; with no match the
 			// material stays null and the light colour read below fails.
-			for (num2 = materialArray1.Length; num1 < num2; num1++) if (materialArray1[num1].name == colorName)
+			for (int i = 0; i < materials.Length; i++)
 			{
-				keyColorName = colorName;
-				material1 = materialArray1[num1];
+				if (materials[i].name == colorName)
+				{
+					keyColorName = colorName;
+					keyMaterial = materials[i];
+				}
 			}
-			int num3 = default(int);
-			num3 = 0;
-			UnityEngine.Transform[] transformArray1 = default(UnityEngine.Transform[]);
-			transformArray1 = keysCubes;
-			for (; num3 < transformArray1.Length; num3++)
+			foreach (UnityEngine.Transform keyCube in keysCubes)
 			{
-				transform1 = transformArray1[num3];
-				transform1.renderer.material = material1;
+				keyCube.renderer.material = keyMaterial;
 			}
-			keyLight.color = material1.color;
+			keyLight.color = keyMaterial.color;
 		}
 	}
 	public virtual void OnTriggerEnter(UnityEngine.Collider collider)
@@ -61,15 +52,14 @@ public class AccessKeyScript : UnityEngine.MonoBehaviour
 		if (collider.gameObject.layer == UnityEngine.LayerMask.NameToLayer("Player")) 
 		{
 			gameSettings = (gameSettingsScript)UnityEngine.GameObject.Find("Game Manager").GetComponent("gameSettingsScript");
-			int num1 = default(int);
-			num1 = 1;
+			int playerIndex = 1;
 			// Players are looked up by name from "Player1" to "Player<playerNumber>", so each one
 			// must exist under that exact name.
-			while (num1 <= gameSettings.playerNumber)
+			while (playerIndex <= gameSettings.playerNumber)
 			{
-				UnityEngine.Debug.Log(RuntimeServices.op_Addition("Player", num1));
-				UnityEngine.GameObject.Find(RuntimeServices.op_Addition("Player", num1)).AddComponent(RuntimeServices.op_Addition(keyColorName, " key"));
-				++num1;
+				UnityEngine.Debug.Log(RuntimeServices.op_Addition("Player", playerIndex));
+				UnityEngine.GameObject.Find(RuntimeServices.op_Addition("Player", playerIndex)).AddComponent(RuntimeServices.op_Addition(keyColorName, " key"));
+				++playerIndex;
 			}
 			// The key is destroyed after one player touch, so every player receives it at the same
 			// moment.

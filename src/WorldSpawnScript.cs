@@ -14,9 +14,8 @@ public class WorldSpawnScript : UnityEngine.MonoBehaviour
 	}
 	public virtual void Start()
 	{
-		UnityEngine.GameObject gameObject1 = default(UnityEngine.GameObject);
-		gameObject1 = UnityEngine.GameObject.Find("Audio Mediator");
-		gameObject1.SendMessage("triggerAudioEvent", "MX/Main_Loop");
+		UnityEngine.GameObject audioMediator = UnityEngine.GameObject.Find("Audio Mediator");
+		audioMediator.SendMessage("triggerAudioEvent", "MX/Main_Loop");
 	}
 	public virtual IEnumerator spawnPlayers()
 	{
