@@ -52,8 +52,8 @@ public class teleporterControllerScript : MonoBehaviour
         gameSettings = (gameSettingsScript) GameObject.Find("Game Manager").GetComponent("gameSettingsScript");
         materials = gameSettings.materials;
         if (UnityEngine.Random.Range(0, 100) < keyRequiredChance) {
-            Material material = materials[UnityEngine.Random.Range(0, ((System.Array) materials).Length)];
-            setKeyRequired(((UnityEngine.Object) material).name);
+            Material material = materials[UnityEngine.Random.Range(0, materials.Length)];
+            setKeyRequired(material.name);
         }
 
         transform.SendMessageUpwards("hideRoom");
@@ -67,11 +67,11 @@ public class teleporterControllerScript : MonoBehaviour
             targetTeleporter.SendMessageUpwards("changeRoomColour");
             targetTeleporter.SendMessageUpwards("showRoom");
             transform.SendMessageUpwards("hideRoom");
-            int num = 0;
+            int arrivalHeight = 0;
             foreach (Transform player in this.currentCollidingPlayers) {
                 // The key is a component named after the colour plus " key", so a "Red"
                 // requirement looks for "Red key".
-                if ((bool)player.gameObject.GetComponent(RuntimeServices.op_Addition(requiredKeyColor, " key"))) {
+                if (player.gameObject.GetComponent(RuntimeServices.op_Addition(requiredKeyColor, " key"))) {
                     UnityEngine.Object.Destroy(player.gameObject.GetComponent(RuntimeServices.op_Addition(requiredKeyColor, " key")));
                 }
 
@@ -80,9 +80,9 @@ public class teleporterControllerScript : MonoBehaviour
                 Vector3 position = player.position;
                 // Stacks arrivals one unit apart on y so they do not overlap: the first lands at
                 // the target's height, the second one unit higher, and so on.
-                position.y = position.y + num;
+                position.y = position.y + arrivalHeight;
                 player.position = position;
-                num++;
+                arrivalHeight++;
             }
 
             // Locks the target rather than this pad, so players landing on it are not sent
@@ -91,8 +91,8 @@ public class teleporterControllerScript : MonoBehaviour
             // Range(0, 100) yields 0 to 99, so the default of 90 succeeds for 90 of the 100
             // values.
             if (UnityEngine.Random.Range(0, 100) < keyRequiredChance && !keyRequired) {
-                Material material2 = materials[UnityEngine.Random.Range(0, ((System.Array) materials).Length)];                
-                targetTeleporter.SendMessage("setKeyRequired", ((UnityEngine.Object) material2).name);
+                Material material = materials[UnityEngine.Random.Range(0, materials.Length)];
+                targetTeleporter.SendMessage("setKeyRequired", material.name);
             }
 
             // Empties the list so the next group is counted from zero after the players have been
@@ -105,11 +105,11 @@ public class teleporterControllerScript : MonoBehaviour
     {
         teleporterLocked = true;
         beam.renderer.material = disabledMaterial;
-        yield return new WaitForSeconds((float)lockedTimeout);
-        uplockTeleporter();
+        yield return new WaitForSeconds(lockedTimeout);
+        unlockTeleporter();
     }
 
-    public virtual void uplockTeleporter()
+    public virtual void unlockTeleporter()
     {
         teleporterLocked = false;
         beam.renderer.material = activeMaterial;
@@ -122,16 +122,15 @@ public class teleporterControllerScript : MonoBehaviour
 
     public virtual void setKeyRequired(string keyColor)
     {
-        bool flag = true;
         // Does nothing if a key is already required, so the first colour stays and no second key
         // is spawned.
-        if (this.keyRequired == flag)
+        if (this.keyRequired)
             return;
         
         this.keyRequired = true;
         this.requiredKeyColor = keyColor;
-        for (int i = 0; i < ((System.Array) materials).Length; i++) {
-            if (((UnityEngine.Object)materials[i]).name == keyColor)
+        for (int i = 0; i < materials.Length; i++) {
+            if (materials[i].name == keyColor)
                 @base.renderer.material = materials[i];
         }
 
@@ -140,56 +139,54 @@ public class teleporterControllerScript : MonoBehaviour
 
     public virtual void createKey()
     {
-        Transform transform = null;
         // Picks a random child of the grandparent, so the key can land in any room, including this
         // one.
-        Transform transform2 = this.transform.parent.parent.GetChild(UnityEngine.Random.Range(0, this.transform.parent.parent.childCount));
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-        foreach (Transform transform3 in transform2) {
+        Transform keyRoom = this.transform.parent.parent.GetChild(UnityEngine.Random.Range(0, this.transform.parent.parent.childCount));
+        UnityScript.Lang.Array freeTiles = new UnityScript.Lang.Array();
+        foreach (Transform tile in keyRoom) {
             // Free tiles are floor-layer children that are not tagged Occupied or Teleporter.
-            bool flag = transform3.tag != "Occupied" && transform3.tag != "Teleporter" && transform3.gameObject.layer == LayerMask.NameToLayer("Floor");
-            bool flag2 = flag;
-            if (flag2) {
-                array.Push(transform3);
+            bool isFreeFloor = tile.tag != "Occupied" && tile.tag != "Teleporter" && tile.gameObject.layer == LayerMask.NameToLayer("Floor");
+            if (isFreeFloor) {
+                freeTiles.Push(tile);
             }
         }
 
         // With fewer than two free tiles no key is placed, and no key is required.
-        if (array.length < 2) {
+        if (freeTiles.length < 2) {
             keyRequired = false;
             return;
         }
 
-        transform = (Transform) array[UnityEngine.Random.Range(0, array.length)];
-        Transform transform4 = (Transform) UnityEngine.Object.Instantiate(keyPrefab, transform.position, transform.rotation);
-        ((UnityEngine.Object) transform4).name = RuntimeServices.op_Addition(requiredKeyColor, " access key");
+        Transform keyTile = (Transform) freeTiles[UnityEngine.Random.Range(0, freeTiles.length)];
+        Transform key = (Transform) UnityEngine.Object.Instantiate(keyPrefab, keyTile.position, keyTile.rotation);
+        key.name = RuntimeServices.op_Addition(requiredKeyColor, " access key");
         // Parents the key under the grandparent, the same level as the rooms, rather than inside
         // the chosen room.
-        transform4.parent = this.transform.parent.parent;
-        transform4.SendMessage("setColor", requiredKeyColor);
+        key.parent = this.transform.parent.parent;
+        key.SendMessage("setColor", requiredKeyColor);
     }
 
     public virtual void OnTriggerEnter(Collider collider)
     {
         // Players without the matching key are not counted while a key is required.
-        if (collider.gameObject.layer == LayerMask.NameToLayer("Player") && (!this.keyRequired || (this.keyRequired && (bool)collider.gameObject.GetComponent(RuntimeServices.op_Addition(requiredKeyColor, " key"))))) {
-            bool flag = false;
-            foreach (Transform transform in this.currentCollidingPlayers) {
-                if (transform == collider.gameObject.transform) {
-                    flag = true;
+        if (collider.gameObject.layer == LayerMask.NameToLayer("Player") && (!this.keyRequired || (this.keyRequired && collider.gameObject.GetComponent(RuntimeServices.op_Addition(requiredKeyColor, " key"))))) {
+            bool alreadyColliding = false;
+            foreach (Transform player in this.currentCollidingPlayers) {
+                if (player == collider.gameObject.transform) {
+                    alreadyColliding = true;
                 }
             }
 
             // Prevents counting the same player twice on repeated trigger entries.
-            if (!flag) {
-                currentCollidingPlayers.Push(((Component) collider).gameObject.transform);
+            if (!alreadyColliding) {
+                currentCollidingPlayers.Push(collider.gameObject.transform);
             }
         }
     }
 
     public virtual void OnTriggerExit(Collider collider)
     {
-        if (((Component) collider).gameObject.layer == LayerMask.NameToLayer("Player")) {
+        if (collider.gameObject.layer == LayerMask.NameToLayer("Player")) {
             currentCollidingPlayers.Remove(collider.gameObject.transform);
         }
     }
