@@ -29,8 +29,7 @@ public class teleporterConstructorScript : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
-		if (this.trigger == flag)
+		if (this.trigger)
 		{
 			// Cleared before the build so one trigger runs it once, not every frame.
 			this.trigger = false;
@@ -46,11 +45,11 @@ public class teleporterConstructorScript : MonoBehaviour
 	{
 		Transform room;
 
-		GameObject map = GameObject.Find("Map") as GameObject;
+		GameObject map = GameObject.Find("Map");
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(map.transform);
 		while (enumerator.MoveNext())
 		{
-			room = ((object)enumerator.Current) as Transform;
+			room = enumerator.Current as Transform;
 			this.unorderedRooms.Push(room);
 			UnityRuntimeServices.Update(enumerator, room);
 		}
@@ -68,7 +67,7 @@ public class teleporterConstructorScript : MonoBehaviour
 		enumerator = UnityRuntimeServices.GetEnumerator(this.orderedRooms);
 		while (enumerator.MoveNext())
 		{
-			orderedRoom = ((object)enumerator.Current) as Transform;
+			orderedRoom = enumerator.Current as Transform;
 			orderedRoom.name = RuntimeServices.op_Addition("Room ", roomNumber);
 			UnityRuntimeServices.Update(enumerator, orderedRoom);
 			roomNumber++;
@@ -85,14 +84,13 @@ public class teleporterConstructorScript : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(rooms);
 		while (enumerator.MoveNext())
 		{
-			room = ((object)enumerator.Current) as Transform;
+			room = enumerator.Current as Transform;
 			// A strict comparison means that among rooms of equal size, the first one met wins.
 			if (room.childCount > maxChildren)
 			{
 				maxChildren = room.childCount;
 				UnityRuntimeServices.Update(enumerator, room);
 				largestRoom = room;
-				UnityRuntimeServices.Update(enumerator, room);
 			}
 		}
 		this.orderedRooms.Push(largestRoom);
@@ -107,14 +105,14 @@ public class teleporterConstructorScript : MonoBehaviour
 		{
 			for (int j = 0; j < i; j++)
 			{
-				Transform room = ((object)this.orderedRooms[i]) as Transform;
+				Transform room = this.orderedRooms[i] as Transform;
 				Transform subRoom = room.GetChild(Random.Range(0, room.childCount));
 				UnityScript.Lang.Array freeTiles = new UnityScript.Lang.Array();
 				Transform tile;
 				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(subRoom);
 				while (enumerator.MoveNext())
 				{
-					tile = ((object)enumerator.Current) as Transform;
+					tile = enumerator.Current as Transform;
 					if (tile.tag != "Occupied" && tile.tag != "Teleporter" && tile.gameObject.layer == LayerMask.NameToLayer("Floor"))
 					{
 						freeTiles.Push(tile);
@@ -125,7 +123,7 @@ public class teleporterConstructorScript : MonoBehaviour
 				{
 					continue;
 				}
-				Transform spawnTile = ((object)freeTiles[Random.Range(0, freeTiles.length)]) as Transform;
+				Transform spawnTile = freeTiles[Random.Range(0, freeTiles.length)] as Transform;
 				Transform spawner = (Transform)Instantiate(enemySpawner, spawnTile.position, spawnTile.rotation);
 				spawner.parent = subRoom;
 			}
@@ -140,14 +138,14 @@ public class teleporterConstructorScript : MonoBehaviour
 	{
 		if (roomIndex < this.orderedRooms.length - 1)
 		{
-			Transform room = ((object)this.orderedRooms[roomIndex]) as Transform;
+			Transform room = this.orderedRooms[roomIndex] as Transform;
 			Transform subRoom = room.GetChild(Random.Range(0, room.childCount));
 			UnityScript.Lang.Array freeTiles = new UnityScript.Lang.Array();
 			Transform tile;
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(subRoom);
 			while (enumerator.MoveNext())
 			{
-				tile = ((object)enumerator.Current) as Transform;
+				tile = enumerator.Current as Transform;
 				// Placed teleporters are parented under the sub-room, so they show up here as
 				// children; the "Teleporter" tag keeps them out of the free list.
 				if (tile.tag != "Occupied" && tile.tag != "Teleporter" && tile.gameObject.layer == LayerMask.NameToLayer("Floor"))
@@ -165,15 +163,15 @@ public class teleporterConstructorScript : MonoBehaviour
 			}
 			else
 			{
-				Transform startTile = ((object)freeTiles[Random.Range(0, freeTiles.length)]) as Transform;
-				Transform nextRoom = ((object)this.orderedRooms[roomIndex + 1]) as Transform;
+				Transform startTile = freeTiles[Random.Range(0, freeTiles.length)] as Transform;
+				Transform nextRoom = this.orderedRooms[roomIndex + 1] as Transform;
 				Transform nextSubRoom = nextRoom.GetChild(Random.Range(0, nextRoom.childCount));
 				UnityScript.Lang.Array nextFreeTiles = new UnityScript.Lang.Array();
 				Transform nextTile;
 				enumerator = UnityRuntimeServices.GetEnumerator(nextSubRoom);
 				while (enumerator.MoveNext())
 				{
-					nextTile = ((object)enumerator.Current) as Transform;
+					nextTile = enumerator.Current as Transform;
 					if (nextTile.tag != "Occupied" && nextTile.tag != "Teleporter" && nextTile.gameObject.layer == LayerMask.NameToLayer("Floor"))
 					{
 						nextFreeTiles.Push(nextTile);
@@ -186,7 +184,7 @@ public class teleporterConstructorScript : MonoBehaviour
 				}
 				else
 				{
-					Transform endTile = ((object)nextFreeTiles[Random.Range(0, nextFreeTiles.length)]) as Transform;
+					Transform endTile = nextFreeTiles[Random.Range(0, nextFreeTiles.length)] as Transform;
 					Transform startTeleporter = (Transform)Instantiate(this.teleporter, startTile.position, startTile.rotation);
 					startTeleporter.name = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Teleporter ", roomIndex), " to "), roomIndex + 1);
 					startTeleporter.parent = subRoom;
