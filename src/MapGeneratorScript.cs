@@ -409,9 +409,8 @@ public class MapGeneratorScript : MonoBehaviour {
 			sourceTile[2] = emptyTile;
 			
 			// connectedRooms holds the room models already reached; the first room seeds it.
-			System.Func<UnityScript.Lang.Array> f = () => findConnections(connectedRooms, sourceRoom, sourceTile);
-			var link_path = f();
-			if ((object)link_path !=  null) {
+			var link_path = findConnections(connectedRooms, sourceRoom, sourceTile);
+			if (link_path != null) {
 			
 				connectedRooms.Add(link_path[0]);
 				
@@ -475,7 +474,7 @@ public class MapGeneratorScript : MonoBehaviour {
 			}
 		}
 		
-		if ((object)closestNeighbour !=  null) {
+		if (closestNeighbour != null) {
 			closestNeighbour[2] = exitObject;
 			
 			Debug.Log("sourceTile= "+sourceTile[0]+","+sourceTile[1]);
@@ -750,18 +749,17 @@ public class MapGeneratorScript : MonoBehaviour {
 	/// true.
 	/// </summary>
 	public virtual bool tileCheck(UnityScript.Lang.Array tileObjects, UnityScript.Lang.Array tileTypes) {
-		var check = true;
-		var test = true;
+		var allMatch = true;
 		
 		foreach (UnityEngine.Transform tileobject  in tileObjects) {
 			foreach (UnityEngine.Transform tileType  in tileTypes) {
-				if ((test == check)&&tileobject != tileType) {
-					test = false;
+				if (allMatch && tileobject != tileType) {
+					allMatch = false;
 				}
 			}
 		}
 		
-		return test;
+		return allMatch;
 	}
 
 	//fill wall gaps
@@ -903,14 +901,14 @@ public class MapGeneratorScript : MonoBehaviour {
 	/// </summary>
 	public virtual void renderModel() {
 		
-		var mapList = new UnityEngine.GameObject() as GameObject;
+		var mapList = new UnityEngine.GameObject();
 		mapList.name = "Map";
 		
 		var rooms = 0;
 		
 		foreach (UnityScript.Lang.Array roomInstance  in mapObjectModel) {
 			
-			var roomGroup = new UnityEngine.GameObject() as GameObject;
+			var roomGroup = new UnityEngine.GameObject();
 			roomGroup.name = "Room " + rooms;
 			roomGroup.transform.parent = mapList.transform;
 			// The layers Room and Area must be defined in the project.
@@ -920,7 +918,7 @@ public class MapGeneratorScript : MonoBehaviour {
 			var areas = 0;
 			
 			foreach (UnityScript.Lang.Array areaInstance  in roomInstance[0] as UnityScript.Lang.Array) {
-				var areaGroup = new UnityEngine.GameObject() as GameObject;
+				var areaGroup = new UnityEngine.GameObject();
 				areaGroup.name = "Area " + areas;
 				areaGroup.transform.parent = roomGroup.transform;
 				areaGroup.layer = UnityEngine.LayerMask.NameToLayer("Area");
@@ -942,7 +940,7 @@ public class MapGeneratorScript : MonoBehaviour {
 			if (Tile[2] != null) {
 				
 				// The tile's 1-based x and y become world x and z.
-				var position = new UnityEngine.Vector3(System.Convert.ToSingle(Tile[0]), (float)0, System.Convert.ToSingle(Tile[1]));
+				var position = new UnityEngine.Vector3(System.Convert.ToSingle(Tile[0]), 0, System.Convert.ToSingle(Tile[1]));
 				if (Tile[2] == wallTile) {
 					position.y = 0;
 				}
@@ -1021,7 +1019,7 @@ public class MapGeneratorScript : MonoBehaviour {
 				if (Tile[2] == ceilingTile) {
 					// Positions here are 0-based. Shifting the parent by one on x and z afterwards
 					// moves them onto the 1-based grid renderArea uses.
-					var position = new UnityEngine.Vector3((float)j, 2.5f, (float)k);
+					var position = new UnityEngine.Vector3(j, 2.5f, k);
 					var cloned = Tile[2] as UnityEngine.Transform;
 					var instance = UnityEngine.Object.Instantiate(ceilingTile, position, cloned.rotation) as Transform;
 					instance.parent = EnviromentTile.transform;
