@@ -59,11 +59,9 @@ public class MapGeneratorScript : MonoBehaviour {
 		buildMap();
 
 		//rotate wall for testing
-		Quaternion wallRotation = wallTile.rotation;
 		// Turns the prefab 90 degrees about y. This runs after the level is built, so it only
 		// affects later instantiations of the prefab.
-		wallRotation = Quaternion.Euler(0, 90, 0);
-		wallTile.rotation = wallRotation;
+		wallTile.rotation = Quaternion.Euler(0, 90, 0);
 	}
 
 

@@ -200,10 +200,7 @@ public class teleporterConstructorScript : MonoBehaviour
 					// Marking the tiles "Occupied" keeps the spawners placed later off them.
 					startTile.tag = "Occupied";
 					endTile.tag = "Occupied";
-					if (roomIndex != this.orderedRooms.length - 2)
-					{
-						this.placeLinearTeleporters(roomIndex + 1);
-					}
+					this.placeLinearTeleporters(roomIndex + 1);
 				}
 			}
 		}
